@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -69,7 +70,7 @@ namespace CreateCogoPoints.Tests
         [Theory]
         [InlineData(Meters, InternationalFoot, English, Radian, 1.0, 1.0)]
         [InlineData(Millimeters, InternationalFoot, English, Degrees, 1000.0, Math.PI / 180.0)]
-        [InlineData(Centimeters, InternationalFoot, English, Gradians, 100.0, 200.0 / 180.0)]
+        [InlineData(Centimeters, InternationalFoot, English, Gradians, 100.0, Math.PI / 200.0)]
         [InlineData(Decimeters, InternationalFoot, English, Radian, 10.0, 1.0)]
         [InlineData(USSurveyFeet, UsSurveyFoot, English, Radian, 3.2808333333333333, 1.0)]
         [InlineData(USSurveyFeet, InternationalFoot, English, Radian, 3.2808398950131235, 1.0)]
@@ -107,15 +108,16 @@ namespace CreateCogoPoints.Tests
         public void CreateCogoPointsFromFileAddsGoodLinesAndDeletesFile()
         {
             string strFile = Path.GetTempFileName();
-            File.WriteAllLines(strFile, new[] { "1,2,3,FLS14490", "4,5,6", "7,8", "x,9,10,BAD" });
+            File.WriteAllLines(strFile, new[] { "1,2,3,FLS14490", "4.5,5,6", "7,8", "x,9,10,BAD" });
             int iBefore = Points().Length;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 
             Command("TWCREATECOGOFFILE", strFile + "\n");
             Command("TWCREATECOGOFFILE", strFile + "\n");
 
             CogoPoint[] added = Points().Skip(iBefore).ToArray();
             Assert.Equal(new[] { "FLS14490", "" }, added.Select(p => p.RawDescription));
-            Assert.Equal(new[] { new Point3d(1, 2, 3), new Point3d(4, 5, 6) }, added.Select(p => p.Location));
+            Assert.Equal(new[] { new Point3d(1, 2, 3), new Point3d(4.5, 5, 6) }, added.Select(p => p.Location));
             Assert.False(File.Exists(strFile));
         }
     }

@@ -4,6 +4,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;
 using System;
+using System.Globalization;
 using System.IO;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil;
@@ -101,7 +102,7 @@ namespace CreateCogoPoints
                     break;
 
                 case AngleUnitType.Gradians:
-                    Database_dAngleRatio = (200.0 / 180.0);
+                    Database_dAngleRatio = (Math.PI / 200.0);
                     break;
 
                 default:
@@ -182,9 +183,9 @@ namespace CreateCogoPoints
                         {
                             try
                             {
-                                double x = double.Parse(strLayout[0]);
-                                double y = double.Parse(strLayout[1]);
-                                double z = double.Parse(strLayout[2]);
+                                double x = double.Parse(strLayout[0], CultureInfo.InvariantCulture);
+                                double y = double.Parse(strLayout[1], CultureInfo.InvariantCulture);
+                                double z = double.Parse(strLayout[2], CultureInfo.InvariantCulture);
                                 Point3d point = new Point3d(x, y, z);
                                 string strDesc = strLayout.Length > 3 ? strLayout[3] : "";
                                 // Add cogo point on the world coordinate system
