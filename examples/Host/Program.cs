@@ -40,5 +40,5 @@ Console.WriteLine("\nTHICKNESS = {0}\nANGBASE = {1}", database.Thickness, databa
 foreach (ObjectId id in CivilApplication.ActiveDocument.CogoPoints)
 {
     CogoPoint point = (CogoPoint)id.GetObject(OpenMode.ForRead);
-    Console.WriteLine("Cogo point {0},{1},{2}: {3}", point.Location.X, point.Location.Y, point.Location.Z, point.RawDescription);
+    Console.WriteLine(FormattableString.Invariant($"Cogo point {point.Location.X},{point.Location.Y},{point.Location.Z}: {point.RawDescription}"));
 }
