@@ -52,7 +52,7 @@ namespace CreateCogoPoints
 
             Editor obEditor = Application.DocumentManager.MdiActiveDocument.Editor;
             Database obDatabase = Application.DocumentManager.MdiActiveDocument.Database;
-            bool Database_Metric = obDatabase.Measurement == MeasurementValue.English ? true : false;
+            bool Database_English = obDatabase.Measurement == MeasurementValue.English;
             obEditor.WriteMessage("[A]Civil.DrawSettings.DrawingUnits is {0}({1}), scale={2}.\n", iDrawUnits, (int)iDrawUnits, dScale);
 
             obEditor.WriteMessage("[A]Imperial-Metric Conversion mode: {0}\n", bTmpIsUsSurvey ? "US Survey Foot" : "International Foot");
@@ -86,7 +86,7 @@ namespace CreateCogoPoints
                     break;
 
                 default: // From Database
-                    Database_dRatio = Database_Metric ? (bTmpIsUsSurvey ? 3.2808333333333333 : 3.2808398950131235) : 1;
+                    Database_dRatio = Database_English ? (bTmpIsUsSurvey ? 3.2808333333333333 : 3.2808398950131235) : 1;
                     break;
             }
 
