@@ -35,7 +35,6 @@ namespace CreateCogoPoints
             Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("[A]DrawingUnits is {0} / {1}.\n", iTmpType, iTmpCode);
 
             Database dbTmp = Application.DocumentManager.MdiActiveDocument.Editor.Document.Database;
-            MeasurementValue iTmpMeasurement = dbTmp.Measurement;
             Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("[A]Measurement is {0}.\n", dbTmp.Measurement);
 
             return bTmpIsUsSurvey;
